@@ -1,0 +1,35 @@
+using UnityEngine;
+
+/// <summary>
+/// Unlike the character command, this returns true whatever SetSpecial returns.
+/// </summary>
+public class FlashUpgradeCommand : IUpgradeCommand {
+	public override bool ApplySpecial(Player player) {
+		if (instanceUpgrade == null)
+			return false;
+		
+		AdvancedSpecial toApply = instanceUpgrade.GetComponent<AdvancedSpecial>();
+		if (toApply != null) {
+			if (player.HasSpecial(toApply.specialName)) {
+				return false;
+			}
+			player.SetSpecial(toApply);
+			return true;
+		}
+		else {
+			return false;
+		}
+	}
+	
+	public override bool IsEquipped(Player player) {
+		if (instanceUpgrade == null)
+			return false;
+		
+		AdvancedSpecial toApply = instanceUpgrade.GetComponent<AdvancedSpecial>();
+		if (toApply != null) {
+			if (player.HasSpecial(toApply.specialName))
+				return true;
+		}
+		return false;
+	}
+}
