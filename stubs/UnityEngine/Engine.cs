@@ -20,7 +20,7 @@ namespace UnityEngine
             public float alpha;
             public override string ToString()
             {
-                string what = texture != null ? "texture " + texture : "\"" + text.Replace("\n", " / ") + "\"";
+                string what = texture != null ? ("texture " + texture).Trim() : "\"" + text.Replace("\n", " / ") + "\"";
                 return what + " " + rect + (alpha < 0.99f ? string.Format(" alpha {0:0.00}", alpha) : "");
             }
         }

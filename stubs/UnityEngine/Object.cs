@@ -149,13 +149,20 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type)
         {
+            Object[] all = FindObjectsOfType(type);
+            return all.Length > 0 ? all[0] : null;
+        }
+
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            var found = new List<Object>();
             foreach (GameObject go in Engine.objects.ToArray())
             {
                 if (go.destroyed || !go.activeInHierarchy) continue;
                 Component c = go.GetComponent(type);
-                if (c != null) return c;
+                if (c != null) found.Add(c);
             }
-            return null;
+            return found.ToArray();
         }
     }
 

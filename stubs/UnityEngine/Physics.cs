@@ -57,7 +57,15 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
         static HashSet<Tuple<Collider, Collider>> touching = new HashSet<Tuple<Collider, Collider>>();
 
-        internal static void Reset() { touching.Clear(); }
+        static readonly HashSet<int> ignored = new HashSet<int>();
+
+        internal static void Reset() { touching.Clear(); ignored.Clear(); }
+
+        public static void IgnoreLayerCollision(int layer1, int layer2)
+        {
+            ignored.Add(layer1 * 32 + layer2);
+            ignored.Add(layer2 * 32 + layer1);
+        }
 
         static List<Collider> Live()
         {
@@ -85,6 +93,7 @@ namespace UnityEngine
                 {
                     Collider a = live[i], b = live[j];
                     if (a.isTrigger == b.isTrigger || a.transform.root == b.transform.root) continue;
+                    if (ignored.Contains(a.gameObject.layer * 32 + b.gameObject.layer)) continue;
                     if (!a.bounds.Intersects(b.bounds)) continue;
                     var pair = a.id < b.id ? Tuple.Create(a, b) : Tuple.Create(b, a);
                     now.Add(pair);

@@ -1,0 +1,68 @@
+// The engine's part, not the game: loads the first scene, then reads one typed step a line,
+// runs its frames and prints what the screen shows.
+//   <frames> [Name=value ...] [Name ...]   axes, mouse=x,y, held buttons, keys and mouse buttons
+//   send <object> <method> <text>          what the web page's SendMessage does
+using System;
+using System.Linq;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        Scenes.NewWorld();
+        if (args.Contains("--editor")) Engine.platform = RuntimePlatform.WindowsEditor;
+        Engine.LoadScene("Intro");
+        Print();
+        string line;
+        while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
+        {
+            if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#")) continue;
+            Console.WriteLine("> " + line.Trim());
+            try { Run(line); }
+            catch (FormatException) { Console.WriteLine("? " + line.Trim()); continue; }
+            Print();
+        }
+    }
+
+    /// <summary>Runs one typed step.</summary>
+    public static void Run(string line)
+    {
+        string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (words[0] == "send")
+        {
+            GameObject target = GameObject.Find(words[1]);
+            if (target != null) target.SendMessage(words[2], string.Join(" ", words.Skip(3)), SendMessageOptions.DontRequireReceiver);
+            return;
+        }
+        int frames = int.Parse(words[0]);
+        Engine.Release();
+        foreach (string word in words.Skip(1))
+        {
+            int eq = word.IndexOf('=');
+            string name = (eq < 0 ? word : word.Substring(0, eq)).Replace('_', ' ');
+            if (eq < 0) Engine.Hold(name);
+            else if (name == "mouse")
+            {
+                string[] xy = word.Substring(eq + 1).Split(',');
+                Engine.SetMouse(float.Parse(xy[0]), float.Parse(xy[1]));
+            }
+            else Engine.SetAxis(name, float.Parse(word.Substring(eq + 1)));
+        }
+        Engine.Step(frames);
+    }
+
+    static void Print()
+    {
+        var player = Object.FindObjectOfType(typeof(Player)) as Player;
+        Console.WriteLine(string.Format("[{0}] t={1:0.00}s{2}", Application.loadedLevelName, Time.time,
+            player != null ? " player at " + player.transform.position + " HP " + player.CurrentHitpoints + " score " + player.Score : ""));
+        string enemies = "";
+        foreach (Object e in Object.FindObjectsOfType(typeof(Enemy)))
+            enemies += " " + e.name.Replace("(Clone)", "") + ((Enemy)e).transform.position;
+        if (enemies.Length > 0) Console.WriteLine("  enemies:" + enemies);
+        foreach (Engine.Drawn d in Engine.drawn)
+            if (d.alpha > 0.01f) Console.WriteLine("  " + d);
+    }
+}
