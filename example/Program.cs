@@ -57,7 +57,7 @@ public static class Program
     {
         var player = Object.FindObjectOfType(typeof(Player)) as Player;
         Console.WriteLine(string.Format("[{0}] t={1:0.00}s{2}", Application.loadedLevelName, Time.time,
-            player != null ? " player at " + player.transform.position + " HP " + player.CurrentHitpoints + " score " + player.Score : ""));
+            player != null ? " player at " + player.transform.position + string.Format(" facing {0:0}", player.transform.eulerAngles.y) + " HP " + player.CurrentHitpoints + " score " + player.Score : ""));
         string enemies = "";
         foreach (Object e in Object.FindObjectsOfType(typeof(Enemy)))
             enemies += " " + e.name.Replace("(Clone)", "") + ((Enemy)e).transform.position;

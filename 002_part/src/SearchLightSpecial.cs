@@ -34,9 +34,8 @@ class SearchLightSpecial : AdvancedSpecial {
 		searchLights = new GameObject[lightCount];
 		// Evenly spaced phases: with 4 lights the step is 90° converted to radians.
 		float angle = 360.0f / lightCount * Mathf.Deg2Rad;
-		// Integer division: playerRadius 10 and lightCount 4 give 2, not 2.5, before conversion to
-		// float.
-		float lightRadius = playerRadius / lightCount;
+		// Divided as floats: playerRadius 10 and lightCount 4 give 2.5.
+		float lightRadius = (float)playerRadius / lightCount;
 		
 		for(int i = 0; i < lightCount; i++) {
 			searchLights[i] = ((GameObject) Instantiate(searchLightPrefab));

@@ -13,9 +13,8 @@ public class Shotgun : WeaponType
 
     public override void FireBullet(float dmgMultiplier)
     {
-        // Integer division happens before the float conversion. Example: 90/5 gives 18; 90/7 gives
-        // 12, not 12.86.
-        float spreadSlice = spread / bulletCount;
+        // Each pellet gets an equal slice of the arc. Example: 90/5 gives 18; 90/7 gives 12.86.
+        float spreadSlice = (float)spread / bulletCount;
 
         PlayFlash();
         PlayRandomAudio();
@@ -30,9 +29,8 @@ public class Shotgun : WeaponType
             bullet.GetComponent<Renderer>().enabled = false;
 
             Vector3 forward = owningPlayer.transform.forward;
-            // Pellets start at -spread/2 and step by spreadSlice. Example: -45, -27, -9, 9, 27;
-            // the last pellet stops short of +45.
-            Quaternion rotation = Quaternion.LookRotation(forward) * Quaternion.AngleAxis(-(spread/2), Vector3.up) * Quaternion.AngleAxis(i * spreadSlice, Vector3.up);
+            // Pellets fly through the middle of their slices. Example: -36, -18, 0, 18, 36.
+            Quaternion rotation = Quaternion.LookRotation(forward) * Quaternion.AngleAxis((spreadSlice - spread) / 2, Vector3.up) * Quaternion.AngleAxis(i * spreadSlice, Vector3.up);
             bullet.SetBullet((int)(BulletHitCount*dmgMultiplier), BulletSpeed, BulletLiveSpawn, FirePoint.position, rotation);
 
             // Pushes the pellet 1 unit along its direction so it starts ahead of the fire point.

@@ -63,7 +63,7 @@ namespace UnityEngine
         /// <summary>Starts a fresh, empty world: every object goes, time and input start again.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects) MarkDestroyed(go);
+            foreach (GameObject go in objects.ToArray()) MarkDestroyed(go);
             objects.Clear();
             pendingAwake.Clear(); coroutines.Clear(); invocations.Clear(); destroyQueue.Clear();
             scenes.Clear(); sceneOrder.Clear(); resources.Clear();
