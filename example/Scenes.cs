@@ -305,7 +305,7 @@ public static class Scenes
         GameObject van = Obj("UpgradeVan", null, new Vector3(0, 0, 14));
         UpgradeVan shop = Add<UpgradeVan>(van);
         shop.upgradeMaterial = new Material(Shader.Find("Highlight"));
-        Obj("CameraAnchorPoint", van.transform, new Vector3(0, 4, -7));
+        Obj("CameraAnchorPoint", van.transform, new Vector3(0, 6, -12));
         Obj("CameraLookatPoint", van.transform, new Vector3(0, 1, 0));
         Box(Obj("UpgradeTrigger", van.transform, new Vector3(0, 0, -4)), new Vector3(0, 1, 0), new Vector3(8, 2, 4), true);
         for (int i = 0; i < 2; i++)
@@ -355,10 +355,10 @@ public static class Scenes
         });
     }
 
-    // Items stand in a row of 13 behind the van, 1 unit apart.
+    // Items stand in a row of 13 behind the van, 1.5 units apart.
     static void Item<T>(GameObject van, string name, int index, GameObject upgrade) where T : IUpgradeCommand
     {
-        GameObject item = Obj(name, van.transform, new Vector3(index - 6, 1, -1));
+        GameObject item = Obj(name, van.transform, new Vector3((index - 6) * 1.5f, 1, -1));
         item.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
         item.AddComponent<T>().upgrade = upgrade;
     }
