@@ -60,8 +60,21 @@ public static class Program
             player != null ? " player at " + player.transform.position + string.Format(" facing {0:0}", player.transform.eulerAngles.y) + " HP " + player.CurrentHitpoints + " score " + player.Score : ""));
         string enemies = "";
         foreach (Object e in Object.FindObjectsOfType(typeof(Enemy)))
-            enemies += " " + e.name.Replace("(Clone)", "") + ((Enemy)e).transform.position;
-        if (enemies.Length > 0) Console.WriteLine("  enemies:" + enemies);
+        {
+            Vector3 at = ((Enemy)e).transform.position, p = Camera.main.WorldToScreenPoint(at);
+            enemies += string.Format(" {0}{1}@{2:0},{3:0}", e.name.Replace("(Clone)", ""), at, p.x, p.y);
+        }
+        if (enemies.Length > 0) Console.WriteLine("  enemies (world position at mouse=x,y):" + enemies);
+        if (player != null && player.IsUpgrading())
+        {
+            string items = "";
+            foreach (GameObject item in player.localUpgradeVan.upgrades.Values)
+            {
+                Vector3 p = Camera.main.WorldToScreenPoint(item.transform.position);
+                items += string.Format(" {0}@{1:0},{2:0}", item.name, p.x, p.y);
+            }
+            Console.WriteLine("  van items at mouse=x,y:" + items);
+        }
         foreach (Engine.Drawn d in Engine.drawn)
             if (d.alpha > 0.01f) Console.WriteLine("  " + d);
     }

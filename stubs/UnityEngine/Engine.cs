@@ -197,6 +197,7 @@ namespace UnityEngine
                 if (result is IEnumerator) StartCoroutine(mb, (IEnumerator)result, null);
             }
             catch (TargetInvocationException e) { ReportException(e.InnerException, mb.GetType().Name + "." + name); }
+            catch (ArgumentException e) { ReportException(e, mb.GetType().Name + "." + name); }
             return true;
         }
 

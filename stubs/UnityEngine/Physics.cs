@@ -55,7 +55,8 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        static HashSet<Tuple<Collider, Collider>> touching = new HashSet<Tuple<Collider, Collider>>();
+        // Touching pairs by their instance ids (lower first), so destroyed colliders stay apart.
+        static Dictionary<long, Tuple<Collider, Collider>> touching = new Dictionary<long, Tuple<Collider, Collider>>();
 
         static readonly HashSet<int> ignored = new HashSet<int>();
 
@@ -86,7 +87,7 @@ namespace UnityEngine
         internal static void Step()
         {
             List<Collider> live = Live();
-            var now = new HashSet<Tuple<Collider, Collider>>();
+            var now = new Dictionary<long, Tuple<Collider, Collider>>();
             for (int i = 0; i < live.Count; i++)
             {
                 for (int j = i + 1; j < live.Count; j++)
@@ -95,14 +96,14 @@ namespace UnityEngine
                     if (a.isTrigger == b.isTrigger || a.transform.root == b.transform.root) continue;
                     if (ignored.Contains(a.gameObject.layer * 32 + b.gameObject.layer)) continue;
                     if (!a.bounds.Intersects(b.bounds)) continue;
-                    var pair = a.id < b.id ? Tuple.Create(a, b) : Tuple.Create(b, a);
-                    now.Add(pair);
+                    if (a.id > b.id) { Collider s = a; a = b; b = s; }
+                    now[(long)a.id << 32 | (uint)b.id] = Tuple.Create(a, b);
                 }
             }
             foreach (var pair in now)
-                Send(pair, touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
+                Send(pair.Value, touching.ContainsKey(pair.Key) ? "OnTriggerStay" : "OnTriggerEnter");
             foreach (var pair in touching)
-                if (!now.Contains(pair)) Send(pair, "OnTriggerExit");
+                if (!now.ContainsKey(pair.Key)) Send(pair.Value, "OnTriggerExit");
             touching = now;
         }
 
@@ -115,7 +116,7 @@ namespace UnityEngine
         // To the collider's object and its parents, as a rigidbody on the root would receive it.
         static void SendUp(Collider self, Collider other, string message)
         {
-            if (self.destroyed || other.destroyed) return;
+            if (self.destroyed) return;
             for (Transform t = self.transform; t != null; t = t.parent)
             {
                 if (!t.gameObject.activeInHierarchy) return;
