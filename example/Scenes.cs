@@ -181,8 +181,11 @@ public static class Scenes
         Intro intro = Add<Intro>(new GameObject("Intro"));
         intro.gameLogo = Tex("logo", 512, 128);
         intro.cursor = Tex("cursor", 32, 32);
-        Add<Kongregate>(new GameObject("Kongregate"));
+        GameObject page = new GameObject("Kongregate");
+        Add<Kongregate>(page);
+        // The menu music rides on the object the page keeps, and fades out once the game starts.
         GameAudio music = Music("Intro");
+        music.transform.parent = page.transform;
         music.mainMenuMusic = music.audio.clip;
     }
 

@@ -137,19 +137,23 @@ public class WorldTests : World
     }
 
     [Fact]
-    public void MusicFadesInAndOutsideItsScenesFadesOutAndGoes()
+    public void LevelMusicFadesInWhileTheMenuMusicOutsideItsSceneFadesOutAndGoes()
     {
-        Play();
-        GameAudio music = Find<GameAudio>();
+        Engine.LoadScene("Intro");
+        Step("10");
+        GameAudio menu = Find<GameAudio>();
+        Engine.LoadScene("BlockCity");
+        Step("1");
+        GameAudio music = Object.FindObjectsOfType(typeof(GameAudio)).Cast<GameAudio>().Single(m => m != menu);
         Assert.InRange(music.audio.volume, 0f, 0.05f);
-        Step("100");
+        float menuVolume = menu.audio.volume;
+        Step("50");
+        Assert.InRange(menu.audio.volume, 0.001f, menuVolume * 0.9f);
+        Step("60");
         Assert.InRange(music.audio.volume, 0.95f, 1f);
         Assert.True(music.audio.isPlaying);
-        music.scenesWithMusic.Remove("BlockCity");
-        Step("50");
-        Assert.InRange(music.audio.volume, 0.3f, 0.9f);
-        Step("60");
-        Assert.True(music == null);
+        Assert.True(menu == null);
+        Assert.NotNull(GameObject.Find("Kongregate"));
     }
 
     [Fact]
