@@ -203,7 +203,8 @@ namespace UnityEngine
 
         static void ReportException(Exception e, string where)
         {
-            string line = e.GetType().Name + ": " + e.Message + " (in " + where + ")";
+            string at = (e.StackTrace ?? "").Split('\n')[0].Trim();
+            string line = e.GetType().Name + ": " + e.Message + " (in " + where + ") " + at;
             errors.Add(line);
             output(line);
         }
@@ -394,11 +395,10 @@ namespace UnityEngine
         public static float fixedDeltaTime { get { return 0.02f; } }
         public static float time { get { return Engine.time; } }
         public static float realtimeSinceStartup { get { return Engine.realtime; } }
-        public static int frameCount { get { return Engine.frameCount; } }
         public static float timeScale { get { return Engine.timeScale; } set { Engine.timeScale = value; } }
     }
 
-    public enum KeyCode { None, Return, Escape, Space, E, P, F1, F2, F3, F4, F5, F6, Mouse0, Mouse1, Mouse2 }
+    public enum KeyCode { None, Return, Escape, E, P, F1, F2, F3, F4, F5, F6 }
 
     public static class Input
     {
@@ -417,11 +417,7 @@ namespace UnityEngine
         public static bool GetButton(string name) { return Held(Engine.held, name); }
         public static bool GetButtonDown(string name) { return Held(Engine.held, name) && !Held(Engine.heldBefore, name); }
         public static bool GetButtonUp(string name) { return !Held(Engine.held, name) && Held(Engine.heldBefore, name); }
-        public static bool GetKey(KeyCode key) { return GetButton(key.ToString()); }
         public static bool GetKeyDown(KeyCode key) { return GetButtonDown(key.ToString()); }
-        public static bool GetKeyUp(KeyCode key) { return GetButtonUp(key.ToString()); }
-        public static bool GetMouseButton(int button) { return GetButton("Mouse" + button); }
-        public static bool GetMouseButtonDown(int button) { return GetButtonDown("Mouse" + button); }
         public static bool GetMouseButtonUp(int button) { return GetButtonUp("Mouse" + button); }
 
         public static float GetAxis(string name) { float v; return Engine.axes.TryGetValue(name, out v) ? v : 0f; }
@@ -441,7 +437,6 @@ namespace UnityEngine
     public static class Application
     {
         public static RuntimePlatform platform { get { return Engine.platform; } }
-        public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor; } }
         public static string loadedLevelName { get { return Engine.loadedLevelName; } }
         public static int loadedLevel { get { return Engine.loadedLevel; } }
         public static void LoadLevel(string name) { Engine.pendingLevel = name; }
