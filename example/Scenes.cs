@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 public static class Scenes
 {
-    public const int EnemyLayer = 8, BulletLayer = 9;
+    const int EnemyLayer = 8, BulletLayer = 9;
     public static readonly string[] Levels = { "BlockCity", "BlockSubway", "BlockJunkyard" };
 
     static GUISkin skin;
@@ -31,19 +31,19 @@ public static class Scenes
         foreach (string level in Levels) Engine.AddScene(level, Level);
     }
 
-    public static Texture2D Tex(string name, int w, int h)
+    static Texture2D Tex(string name, int w, int h)
     {
         var t = new Texture2D(w, h);
         t.name = name;
         return t;
     }
 
-    public static AudioClip Clip(string name, float seconds)
+    static AudioClip Clip(string name, float seconds)
     {
         return AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false);
     }
 
-    public static GameObject Obj(string name, Transform parent, Vector3 localPosition)
+    static GameObject Obj(string name, Transform parent, Vector3 localPosition)
     {
         var go = new GameObject(name);
         if (parent != null) go.transform.parent = parent;
