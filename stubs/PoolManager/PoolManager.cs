@@ -87,11 +87,6 @@ public class SpawnPool
         free.Add(instance);
     }
 
-    public bool IsSpawned(Transform instance)
-    {
-        return instance != null && spawned.ContainsKey(instance);
-    }
-
     // Instances destroyed meanwhile (by a script or a level change) are dropped.
     void Forget()
     {
