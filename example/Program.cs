@@ -58,13 +58,9 @@ public static class Program
         var player = Object.FindObjectOfType(typeof(Player)) as Player;
         Console.WriteLine(string.Format("[{0}] t={1:0.00}s{2}", Application.loadedLevelName, Time.time,
             player != null ? " player at " + player.transform.position + string.Format(" facing {0:0}", player.transform.eulerAngles.y) + " HP " + player.CurrentHitpoints + " score " + player.Score : ""));
-        string enemies = "";
-        foreach (Object e in Object.FindObjectsOfType(typeof(Enemy)))
-        {
-            Vector3 at = ((Enemy)e).transform.position, p = Camera.main.WorldToScreenPoint(at);
-            enemies += string.Format(" {0}{1}@{2:0},{3:0}", e.name.Replace("(Clone)", ""), at, p.x, p.y);
-        }
-        if (enemies.Length > 0) Console.WriteLine("  enemies (world position at mouse=x,y):" + enemies);
+        PrintPlaces("enemies", Object.FindObjectsOfType(typeof(Enemy)).Cast<Component>());
+        PrintPlaces("crates", Object.FindObjectsOfType(typeof(UpgradeCrate)).Cast<UpgradeCrate>()
+            .Where(c => c.crateMesh.gameObject.activeSelf));
         if (player != null && player.IsUpgrading())
         {
             string items = "";
@@ -77,5 +73,17 @@ public static class Program
         }
         foreach (Engine.Drawn d in Engine.drawn)
             if (d.alpha > 0.01f) Console.WriteLine("  " + d);
+    }
+
+    /// <summary>Prints what lies in the level, each with its world position and the mouse position that points at it.</summary>
+    static void PrintPlaces(string what, System.Collections.Generic.IEnumerable<Component> things)
+    {
+        string line = "";
+        foreach (Component c in things)
+        {
+            Vector3 at = c.transform.position, p = Camera.main.WorldToScreenPoint(at);
+            line += string.Format(" {0}{1}@{2:0},{3:0}", c.name.Replace("(Clone)", ""), at, p.x, p.y);
+        }
+        if (line.Length > 0) Console.WriteLine("  " + what + " (world position at mouse=x,y):" + line);
     }
 }

@@ -103,6 +103,8 @@ public class PlayerTests : World
         KillEverythingWhile(() => !Drew("THE END"));
         Assert.Equal(PlayerControls.GameState.STATE_GAMEEND, player.GetComponent<PlayerControls>().currentState);
         Assert.True(player.Score > 0);
+        Assert.Equal(player.Score, PlayerPrefs.GetInt("score"));
+        Assert.True(Drew("NEW HIGHSCORE!"));
     }
 
     static void KillEverythingWhile(System.Func<bool> going)

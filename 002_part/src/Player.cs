@@ -675,12 +675,23 @@ public class Player : MonoBehaviour
 		
 		controls.currentState = PlayerControls.GameState.STATE_GAMEOVER;
 		
+		specials.Clear();
+		removeSpecial.Clear();
+		
+		SaveHighscore();
+
+		GameObject.Find("WaveController").GetComponent<WaveController>().isPaused = true;
+		isPaused = true;
+	}
+	
+	/// <summary>
+	/// Keeps the score as the high score when it beats the saved one, and sends it to the page.
+	/// </summary>
+	public void SaveHighscore()
+	{
 		// PlayerPrefs returns 0 when no score has been saved yet, so any positive first score
 		// becomes the high score.
 		int highscore = PlayerPrefs.GetInt("score");
-		
-		specials.Clear();
-		removeSpecial.Clear();
 		
 		if (score > highscore)
 		{
@@ -693,9 +704,6 @@ public class Player : MonoBehaviour
 		{
 			Kongregate.SubmitScore(score);
 		}
-
-		GameObject.Find("WaveController").GetComponent<WaveController>().isPaused = true;
-		isPaused = true;
 	}
 	
 	private IEnumerator FallDeath()

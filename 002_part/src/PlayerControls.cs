@@ -137,6 +137,7 @@ public class PlayerControls : MonoBehaviour
 	public void EndGame()
 	{
 		currentState = GameState.STATE_GAMEEND;
+		player.SaveHighscore();
 	}
 
 	private void OnGUI()
