@@ -18,7 +18,7 @@ public class SpawnPoolsDict
         get
         {
             SpawnPool pool;
-            if (!pools.TryGetValue(poolName, out pool)) pools[poolName] = pool = new SpawnPool(poolName);
+            if (!pools.TryGetValue(poolName, out pool)) pools[poolName] = pool = new SpawnPool();
             return pool;
         }
     }
@@ -26,15 +26,9 @@ public class SpawnPoolsDict
 
 public class SpawnPool
 {
-    public readonly string poolName;
     // Despawned instances waiting for reuse, by prefab, and the prefab of every spawned instance.
     readonly Dictionary<Transform, List<Transform>> idle = new Dictionary<Transform, List<Transform>>();
     readonly Dictionary<Transform, Transform> spawned = new Dictionary<Transform, Transform>();
-
-    public SpawnPool(string poolName)
-    {
-        this.poolName = poolName;
-    }
 
     public Transform Spawn(Transform prefab)
     {

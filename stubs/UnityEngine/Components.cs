@@ -8,7 +8,6 @@ namespace UnityEngine
     public sealed class Light : Behaviour
     {
         public float intensity = 1f;
-        public float range = 10f;
         public Color color = Color.white;
     }
 
@@ -21,7 +20,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         public Vector2 mainTextureOffset;
-        public Texture mainTexture;
 
         public Material(Shader shader) { name = shader == null ? "Material" : shader.name; }
         public Material(Material source)
@@ -29,7 +27,6 @@ namespace UnityEngine
             name = source.name;
             colors = new Dictionary<string, Color>(source.colors);
             mainTextureOffset = source.mainTextureOffset;
-            mainTexture = source.mainTexture;
         }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
@@ -47,7 +44,7 @@ namespace UnityEngine
         Material shared;
         int ownerId;
 
-        public Material sharedMaterial { get { return shared; } set { shared = value; ownerId = 0; } }
+        public Material sharedMaterial { set { shared = value; ownerId = 0; } }
 
         /// <summary>As in Unity, reading it gives this renderer its own copy of the shared material.</summary>
         public Material material
@@ -78,14 +75,12 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        readonly Color[] pixels;
         public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
-            pixels = new Color[width * height];
         }
-        public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
+        public void SetPixel(int x, int y, Color color) { }
         public void Apply() { }
     }
 
@@ -131,26 +126,17 @@ namespace UnityEngine
     public sealed class ParticleSystem : Component
     {
         public float duration = 1f;
-        public bool isPlaying { get { return playedAt >= 0 && Engine.time - playedAt < duration; } }
-        public int emitted;
-        float playedAt = -1;
 
-        public void Play() { playedAt = Engine.time; }
-        public void Stop() { playedAt = -1; }
-        public void Emit(int count) { emitted += count; }
+        public void Play() { }
+        public void Emit(int count) { }
     }
 
     public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
-    public sealed class AnimationClip : Object
-    {
-        public float length = 1f;
-        public WrapMode wrapMode;
-    }
+    public sealed class AnimationClip : Object { }
 
     public sealed class AnimationState
     {
-        public AnimationClip clip;
         public string name;
         public float speed = 1f;
         public WrapMode wrapMode;
@@ -160,12 +146,10 @@ namespace UnityEngine
     {
         public AnimationClip clip;
         List<AnimationState> states = new List<AnimationState>();
-        readonly List<string> queue = new List<string>();
-        public string playing;
 
         public void AddClip(AnimationClip newClip, string newName)
         {
-            states.Add(new AnimationState { clip = newClip, name = newName, wrapMode = newClip.wrapMode });
+            states.Add(new AnimationState { name = newName });
             if (clip == null) clip = newClip;
         }
 
@@ -173,7 +157,7 @@ namespace UnityEngine
         {
             var copies = new List<AnimationState>();
             foreach (AnimationState s in states)
-                copies.Add(new AnimationState { clip = s.clip, name = s.name, speed = s.speed, wrapMode = s.wrapMode });
+                copies.Add(new AnimationState { name = s.name, speed = s.speed, wrapMode = s.wrapMode });
             states = copies;
         }
 
@@ -182,18 +166,11 @@ namespace UnityEngine
             get { return states.Find(s => s.name == name); }
         }
 
-        public bool isPlaying { get { return playing != null; } }
         public bool Play() { return clip != null && Play(clip.name); }
-        public bool Play(string animation)
-        {
-            if (this[animation] == null) return false;
-            playing = animation;
-            queue.Clear();
-            return true;
-        }
+        public bool Play(string animation) { return this[animation] != null; }
         public void CrossFade(string animation) { Play(animation); }
-        public void PlayQueued(string animation) { queue.Add(animation); }
-        public void Stop() { playing = null; queue.Clear(); }
+        public void PlayQueued(string animation) { }
+        public void Stop() { }
     }
 
     public sealed class Camera : Behaviour

@@ -53,8 +53,6 @@ namespace UnityEngine
 
         /// <summary>What GUI drew in the last frame.</summary>
         public static readonly List<Drawn> drawn = new List<Drawn>();
-        /// <summary>Errors and exceptions logged since the world was made.</summary>
-        public static readonly List<string> errors = new List<string>();
         public static Action<string> output = Console.WriteLine;
         public static RuntimePlatform platform = RuntimePlatform.WindowsPlayer;
         public static string prefsPath = "PlayerPrefs.prefs";
@@ -67,7 +65,7 @@ namespace UnityEngine
             objects.Clear();
             pendingAwake.Clear(); coroutines.Clear(); invocations.Clear(); destroyQueue.Clear();
             scenes.Clear(); sceneOrder.Clear(); resources.Clear();
-            held.Clear(); heldBefore.Clear(); axes.Clear(); drawn.Clear(); errors.Clear();
+            held.Clear(); heldBefore.Clear(); axes.Clear(); drawn.Clear();
             mouse = Vector3.zero;
             deferAwake = assetDepth = frameCount = 0;
             time = deltaTime = realtime = 0; timeScale = 1;
@@ -204,9 +202,7 @@ namespace UnityEngine
         static void ReportException(Exception e, string where)
         {
             string at = (e.StackTrace ?? "").Split('\n')[0].Trim();
-            string line = e.GetType().Name + ": " + e.Message + " (in " + where + ") " + at;
-            errors.Add(line);
-            output(line);
+            output(e.GetType().Name + ": " + e.Message + " (in " + where + ") " + at);
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
@@ -438,7 +434,6 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform { get { return Engine.platform; } }
         public static string loadedLevelName { get { return Engine.loadedLevelName; } }
-        public static int loadedLevel { get { return Engine.loadedLevel; } }
         public static void LoadLevel(string name) { Engine.pendingLevel = name; }
 
         public static void Quit()
@@ -466,19 +461,14 @@ namespace UnityEngine
 
     public static class Cursor
     {
-        internal static Texture2D texture;
-        public static void SetCursor(Texture2D tex, Vector2 hotspot, CursorMode mode) { texture = tex; }
+        public static void SetCursor(Texture2D tex, Vector2 hotspot, CursorMode mode) { }
     }
 
     public static class Debug
     {
         public static void Log(object message) { Engine.output(message == null ? "Null" : message.ToString()); }
         public static void LogWarning(object message) { Engine.output("Warning: " + message); }
-        public static void LogError(object message)
-        {
-            Engine.errors.Add("" + message);
-            Engine.output("Error: " + message);
-        }
+        public static void LogError(object message) { Engine.output("Error: " + message); }
     }
 
     public class TextAsset : Object

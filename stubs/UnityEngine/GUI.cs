@@ -75,7 +75,6 @@ namespace UnityEngine
         public static void BeginGroup(Rect position) { groups.Push(new Vector2(position.x, position.y)); }
         public static void EndGroup() { if (groups.Count > 0) groups.Pop(); }
 
-        public static void Label(Rect position, string text) { Label(position, text, new GUIStyle { normal = { textColor = Color.white } }); }
         public static void Label(Rect position, string text, GUIStyle style)
         {
             Engine.Draw(text, null, ToScreen(position), color.a * style.normal.textColor.a);

@@ -21,8 +21,6 @@ namespace UnityEngine
         public override Bounds bounds { get { return new Bounds(transform.position + center, size); } }
     }
 
-    public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
-
     public sealed class CharacterController : Collider
     {
         public float radius = 0.5f;
@@ -31,11 +29,7 @@ namespace UnityEngine
 
         public override Bounds bounds { get { return new Bounds(transform.position + center, new Vector3(radius * 2, height, radius * 2)); } }
 
-        public CollisionFlags Move(Vector3 motion)
-        {
-            transform.position += motion;
-            return CollisionFlags.None;
-        }
+        public void Move(Vector3 motion) { transform.position += motion; }
     }
 
     public struct RaycastHit
