@@ -21,6 +21,16 @@ public class HudTests : World
     }
 
     [Fact]
+    public void TheTruckHintFoundBeforeItShowsStaysHidden()
+    {
+        Play();
+        Step("70 Vertical=1");
+        Step("1 E");
+        Step("700");
+        Assert.Equal(0f, Engine.drawn.Find(d => d.text != null && d.text.StartsWith("Find the police truck")).alpha);
+    }
+
+    [Fact]
     public void EscapeAsksToQuitKeysChooseNoAndYesQuits()
     {
         Play();

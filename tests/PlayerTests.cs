@@ -112,7 +112,7 @@ public class PlayerTests : World
         for (int i = 0; i < 5000 && going(); i++)
         {
             foreach (Enemy enemy in Object.FindObjectsOfType(typeof(Enemy)))
-                enemy.TakeDamage(null, 1000);
+                enemy.TakeDamage(Find<Player>(), 1000);
             Engine.Step(1);
         }
     }

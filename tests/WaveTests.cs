@@ -38,6 +38,30 @@ public class WaveTests : World
     }
 
     [Fact]
+    public void DeathsWhileASubWaveIsOnItsWayStartNoOtherAndTheWaveWaitsForIt()
+    {
+        Player player = Play();
+        var last = new SubWave { Delay = 1, PercentageKilled = 50, Enemies = new System.Collections.Generic.List<EnemyData> { new EnemyData { Type = EnemyType.Enemy3, Number = 1 } } };
+        Find<WaveController>().WaveData.Waves[0].SubWaves.Add(last);
+        Step("160");
+        Enemy[] first = Enemies();
+        first[0].TakeDamage(player, 100);
+        first[1].TakeDamage(player, 100);
+        Step("1");
+        first[2].TakeDamage(player, 100);
+        Step("100");
+        Enemy[] second = Enemies();
+        Assert.Equal(2, second.Count(e => e is Enemy2));
+        Assert.Equal(2, second.Length);
+
+        second[0].TakeDamage(player, 100);
+        Step("1");
+        second[1].TakeDamage(player, 100);
+        Step("300");
+        Assert.IsType<Enemy3>(Assert.Single(Enemies()));
+    }
+
+    [Fact]
     public void APooledEnemyIsRegisteredWhileSpawnedAndReusedAfterDespawn()
     {
         Play();
@@ -75,7 +99,11 @@ public class WaveTests : World
         }
         Assert.Equal(100 + 100 + 200 + 300, player.Score);
         Assert.True(Drew("+100") && Drew("+100 x2") && Drew("+100 x3") && Drew("-100"));
-        Step("150");
+        Step("70");
+        Assert.True(Drew("-100"));
+        Step("80");
+        Assert.True(Drew("+100 x3"));
+        Assert.False(Drew("-100"));
         EnemyAt(new Vector3(5, 0, 5), EnemyType.Enemy1).TakeDamage(player, 100);
         Assert.Equal(800, player.Score);
     }

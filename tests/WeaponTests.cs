@@ -20,11 +20,15 @@ public class WeaponTests : World
         player = Play();
         Enemy enemy = EnemyAt(new Vector3(0, 0, 6));
         Step("1 Fire1");
+        Bullet bullet = Find<Bullet>();
         Assert.Equal(2f, Field<Light>(player, "pointLight").intensity);
         Assert.Equal(-0.1f, player.transform.position.z, 2);
         Step("20");
         Assert.Equal(10, Field<int>(enemy, "currentHitPoints"));
         Assert.True(Drew("-10"));
+        Assert.False(bullet == null || bullet.gameObject.activeSelf);
+        Step("1 Fire1");
+        Assert.Same(bullet, Find<Bullet>());
     }
 
     [Fact]

@@ -27,11 +27,14 @@ public class WorldTests : World
         Assert.True(player.Score == 10000 || player.MaxHitpoints == 4);
         Assert.True(Drew("10.000pts") || Drew("Health"));
         Assert.False(crate.crateMesh.gameObject.activeSelf);
-        Step("70");
+        player.transform.position = Vector3.zero;
+        Step("5");
+        player.transform.position = crate.transform.position;
+        Step("65");
         Assert.True(crate == null);
         player.transform.position = Vector3.zero;
         Step("40");
-        Assert.NotNull(Find<UpgradeCrate>());
+        Assert.Single(Object.FindObjectsOfType(typeof(UpgradeCrate)));
     }
 
     [Fact]
@@ -111,8 +114,9 @@ public class WorldTests : World
     [Fact]
     public void AnEnemyInTheStunZoneTakesDamageUntilItLeavesOrTheTimeRunsOut()
     {
-        Play();
+        Player player = Play();
         Enemy stunned = EnemyAt(new Vector3(-8, 0, 6), EnemyType.Enemy5);
+        Enemy weak = EnemyAt(new Vector3(-8, 0, 6), EnemyType.Enemy3);
         Enemy outside = EnemyAt(new Vector3(-14, 0, 6), EnemyType.Enemy5);
         Step("1");
         EnemyController.Instance.PauseEnemies();
@@ -123,6 +127,8 @@ public class WorldTests : World
         Step("500");
         int late = Field<int>(stunned, "currentHitPoints");
         Assert.InRange(late, 10, 15);
+        Assert.False(weak.gameObject.activeSelf);
+        Assert.Equal(0, player.Score);
         Step("50");
         Assert.Equal(late, Field<int>(stunned, "currentHitPoints"));
 
@@ -148,7 +154,7 @@ public class WorldTests : World
         Assert.InRange(music.audio.volume, 0f, 0.05f);
         float menuVolume = menu.audio.volume;
         Step("50");
-        Assert.InRange(menu.audio.volume, 0.001f, menuVolume * 0.9f);
+        Assert.InRange(menu.audio.volume, menuVolume * 0.45f, menuVolume * 0.55f);
         Step("60");
         Assert.InRange(music.audio.volume, 0.95f, 1f);
         Assert.True(music.audio.isPlaying);

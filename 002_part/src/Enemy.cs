@@ -195,8 +195,7 @@ public class Enemy : MonoBehaviour
 
         // Picks a new random enemy sound whenever the last one has ended.
         if (!audio.isPlaying) {
-            var rand = new System.Random((int)Time.realtimeSinceStartup);
-            var randomindex = rand.Next(0, enemySounds.Length);
+            var randomindex = Random.Range(0, enemySounds.Length);
             audio.clip = enemySounds[randomindex];
             audio.loop = false;
             audio.Play();
@@ -236,8 +235,7 @@ public class Enemy : MonoBehaviour
         this.StartCoroutine(this.FlashEnemy());
 
 
-        var rand = new System.Random((int)Time.realtimeSinceStartup);
-        int randomIndex = rand.Next(0, impactSound.Length);
+        int randomIndex = Random.Range(0, impactSound.Length);
         audio.clip = impactSound[randomIndex];
 
 
@@ -255,16 +253,18 @@ public class Enemy : MonoBehaviour
 
         this.currentHitPoints -= damage;
 
-        attacker = PlayerController.DefaultController.RandomPlayer;
-        var gameHud = attacker.GetComponentInChildren<PlayerControls>().gameHUD;
+        // Damage with no source (null attacker) shows on any player's HUD and credits nobody.
+        var gameHud = (attacker != null ? attacker : PlayerController.DefaultController.RandomPlayer).GetComponentInChildren<PlayerControls>().gameHUD;
         gameHud.DisplayDamage(transform.position + new Vector3(0, 1, 0), damage);
 
         // OnEnemyDestroyed listeners run inside Kill, before the points are awarded.
         if (this.currentHitPoints <= 0) {
             Kongregate.SubmitKill(1);
             Kill();
-            attacker.AwardPoints(this.pointsForKill);
-            gameHud.DisplayScore(this.transform.position + new Vector3(0, 4.5f, 0), this.pointsForKill, attacker.scoreMultiplier);
+            if (attacker != null) {
+                attacker.AwardPoints(this.pointsForKill);
+                gameHud.DisplayScore(this.transform.position + new Vector3(0, 4.5f, 0), this.pointsForKill, attacker.scoreMultiplier);
+            }
         } else {
             this.PlayParticleEffect(this.hitParticleSystemPrefab);
         }

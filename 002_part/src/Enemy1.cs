@@ -11,9 +11,8 @@ public class Enemy1 : Enemy
     public override void OnSpawned()
     {
         base.OnSpawned();
-        // Scales the cycle by 0.9 to 1.1. Pooled instances keep compounding this factor across
-        // respawns.
-        this.movementCycle *= 0.9f + Random.value / 5f;
+        // Scales the 0.75 s cycle by 0.9 to 1.1, anew on each spawn.
+        this.movementCycle = 0.75f * (0.9f + Random.value / 5f);
         this.elapsedTime = 0;
     }
 

@@ -11,8 +11,8 @@ public class Enemy3 : Enemy
     public override void OnSpawned()
     {
         base.OnSpawned();
-		// Scales the cycle by 0.95 to 1.05, compounding over respawns.
-		this.movementCycle *= 0.95f + Random.value * 0.1f;
+		// Scales the 0.75 s cycle by 0.95 to 1.05, anew on each spawn.
+		this.movementCycle = 0.75f * (0.95f + Random.value * 0.1f);
         this.elapsedTime = 0;
     }
 

@@ -31,9 +31,10 @@ public class GameAudio : MonoBehaviour
 
     private void Update()
     {
-        // Being in a scene not listed here starts the fade out.
+        // Being in a scene not listed here starts the fade out, once: Update stops while it runs.
         if (!this.scenesWithMusic.Contains(Application.loadedLevelName)) {
             this.StartCoroutine("FadeOut");
+            this.enabled = false;
         }
     }
 

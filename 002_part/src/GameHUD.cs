@@ -87,7 +87,11 @@ public class GameHUD : MonoBehaviour
 			timer += Time.deltaTime;
 			yield return new WaitForEndOfFrame();
 		}		
-		StartCoroutine( Fade(0, 1, 2.0f) );
+		// Found meanwhile: the hint stays hidden.
+		if( false == foundTruck )
+		{
+			StartCoroutine( Fade(0, 1, 2.0f) );
+		}
 	}
 	
 	public void HideTruckMsg()
@@ -320,7 +324,10 @@ public class GameHUD : MonoBehaviour
                     _specialBlinkTime[special.specialName] = specialsBlinkInterval / 2;
                 }
 
-                _specialBlinkTime[special.specialName] -= Time.deltaTime;
+                if (Event.current.type == EventType.Repaint)
+                {
+                    _specialBlinkTime[special.specialName] -= Time.deltaTime;
+                }
 
                 bool blinkedOut = _specialBlinkTime[special.specialName] <= 0;
 
@@ -426,7 +433,8 @@ public class GameHUD : MonoBehaviour
         Matrix4x4 oldMatrix = GUI.matrix;
         try
         {
-            float deltaTime = Time.deltaTime;
+            // OnGUI runs for several events a frame; time passes on the repaint one only.
+            float deltaTime = (Event.current.type == EventType.Repaint) ? Time.deltaTime : 0f;
             Color oldLabelColor = HUDSkin.label.normal.textColor;
             HUDSkin.label.normal.textColor = HUDSkin.GetStyle("HUDStyle").normal.textColor;
             TextAnchor oldTextAnchor = HUDSkin.label.alignment;
@@ -469,7 +477,8 @@ public class GameHUD : MonoBehaviour
         Matrix4x4 oldMatrix = GUI.matrix;
         try
         {
-            float deltaTime = Time.deltaTime;
+            // OnGUI runs for several events a frame; time passes on the repaint one only.
+            float deltaTime = (Event.current.type == EventType.Repaint) ? Time.deltaTime : 0f;
             TextAnchor oldTextAnchor = HUDSkin.label.alignment;
             HUDSkin.label.alignment = TextAnchor.MiddleLeft;
             int oldFontSize = HUDSkin.label.fontSize;
@@ -540,6 +549,7 @@ public class GameHUD : MonoBehaviour
 			yield return new WaitForEndOfFrame();
 			t += ( Time.deltaTime * speed );
 		}
+		fadeAlpha = endLevel;
 
         if (handler != null)
         {

@@ -59,8 +59,8 @@ public class Intro : MonoBehaviour {
 	IEnumerator Fade(float startLevel, float endLevel, float duration){
 		float speed = 1f / duration;
 		
-		// With duration 1, t reaches 1 after about one second.
-		for(float t = 0.0f; t < 1.0f; t += Time.deltaTime * speed){
+		// With duration 1, t reaches 1 after about one second; the fade-out to the game ends it.
+		for(float t = 0.0f; t < 1.0f && !inFadeout; t += Time.deltaTime * speed){
 			fadeAlpha = Mathf.Lerp(startLevel, endLevel, t);
 			yield return new WaitForEndOfFrame();
 		}

@@ -492,7 +492,7 @@ public class Player : MonoBehaviour
 				}
 				else
 				{
-					hudSkin.label.normal.textColor = Color.white;
+					hudSkin.label.normal.textColor = new Color (1f, 0.27058825f, 0.6313726f);
 				}
 				
 				string nameString = localUpgradeVan.SelectedName();
@@ -508,7 +508,6 @@ public class Player : MonoBehaviour
 				}
 				
 				// Draw the name
-				hudSkin.label.normal.textColor = new Color (1f, 0.27058825f, 0.6313726f);
 				rect = new Rect((Screen.width - 520) / 2f, 62, 520, 80);
 				GUIStyle style = hudSkin.label;
 				style.alignment = TextAnchor.MiddleCenter;
@@ -788,7 +787,7 @@ public class Player : MonoBehaviour
 		particleSystemInstance.transform.Translate(new Vector3(0, 1, 0));
 		
 		particleSystemInstance.Play();
-		Destroy(particleSystemInstance, particleSystemInstance.duration);
+		Destroy(particleSystemInstance.gameObject, particleSystemInstance.duration);
 		
 		hitLight.intensity = 4;
 	}

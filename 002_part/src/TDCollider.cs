@@ -28,8 +28,8 @@ class TDCollider : MonoBehaviour
         Enemy enemy = other.gameObject.GetComponent<Enemy>();
         enemy.TakeDamage(parent.owningPlayer, parent.damage);
 
-        // This destroys the pooled bullet object instead of despawning it.
-        Destroy(transform.parent.gameObject);
+        // The bullet goes back to its pool.
+        PoolManager.Pools["Bullets"].Despawn(transform.parent);
         hit = true;
     }
 }

@@ -37,8 +37,8 @@ public class UpgradeCrate : MonoBehaviour {
 		audioSource.Play();
 		// Only the mesh is hidden; the root object keeps living so particles and sound can finish.
 		crateMesh.gameObject.SetActive(false);
-		// The trigger collider is still active during the 1.3 s delay, so a second entry can fire
-		// the pickup again.
+		// The trigger goes off, so entering again during the 1.3 s delay picks up nothing.
+		collider.enabled = false;
 		Invoke("DestroyCrate", 1.3f);
 	}
 

@@ -23,6 +23,8 @@ public class WaveController : MonoBehaviour
     Texture2D waveIndicator;
     bool drawWaveSign;
     float alpha;
+    // True from the start of SpawnNextSubWave until its enemies are counted.
+    bool spawningSubWave;
 
     public bool isPaused = false;
 
@@ -113,6 +115,7 @@ public class WaveController : MonoBehaviour
 
     IEnumerator SpawnNextSubWave()
     {
+        spawningSubWave = true;
         do
         {
             yield return new WaitForEndOfFrame();
@@ -163,6 +166,7 @@ public class WaveController : MonoBehaviour
             totalSpawnedEnemies = currentSpawnedEnemies + spawnCount;
             currentSpawnedEnemies = totalSpawnedEnemies;
         }
+        spawningSubWave = false;
     }
 
     public void SpawnEnemy(EnemyType enemyType, Spawnpoint spawnpoint)
@@ -213,14 +217,13 @@ public class WaveController : MonoBehaviour
         {
             float percentageKilled = ((totalSpawnedEnemies - currentSpawnedEnemies) / (float)totalSpawnedEnemies) * 100.0f;
             SubWave nextSubWave = WaveData.Waves[currentWaveId].SubWaves[currentSubWaveId + 1];
-            // Deaths after the threshold is reached may start the same coroutine again before
-            // currentSubWaveId advances.
-            if (percentageKilled >= nextSubWave.PercentageKilled)
+            // Deaths while a sub-wave is still on its way start no other one.
+            if (percentageKilled >= nextSubWave.PercentageKilled && !spawningSubWave)
             {
                 StartCoroutine("SpawnNextSubWave");
             }
         }
-        else if (currentSpawnedEnemies <= 0)
+        else if (currentSpawnedEnemies <= 0 && !spawningSubWave)
         {
             if (OnWaveDestroyed != null)
                 OnWaveDestroyed();

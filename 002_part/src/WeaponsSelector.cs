@@ -167,8 +167,8 @@ public class WeaponsSelector : MonoBehaviour
 		if (PlayerAnimation) // just to make sure its actually there
 		{
 			PlayerAnimation.Stop(); // end the former animation
-			// The fire interval is also used as the animation playback speed.
-			PlayerAnimation[theWeapon.PlayFireAnimation].speed = theWeapon.FireRateInterval;
+			// Played at the inverse of the fire interval, so one shot's animation fits its interval.
+			PlayerAnimation[theWeapon.PlayFireAnimation].speed = 1 / theWeapon.FireRateInterval;
 			PlayerAnimation.Play(theWeapon.PlayFireAnimation);
 		}
 		GetSelectedWeapon ().FireBullet (dmgMultiplier); // to increse damage

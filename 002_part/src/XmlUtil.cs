@@ -77,7 +77,7 @@ public class XmlUtil
         {
             T result = default(T);
 
-            // On a parse error the stream is left open and default(T) is returned.
+            // On a parse error the stream is closed and default(T) is returned.
             try
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(T));
@@ -87,6 +87,7 @@ public class XmlUtil
             catch (Exception ex)
             {
                 Debug.LogWarning("XML PARSE ERROR IN: " + filename + ".xml PARSE ERROR: " + ex.Message);
+                streamReader.Close();
             }
             return result;
         }

@@ -121,9 +121,13 @@ namespace UnityEngine
             RunInvokes();
             NavMeshAgent.StepAll();
             Broadcast("LateUpdate");
-            drawn.Clear();
-            GUI.BeginFrame();
-            Broadcast("OnGUI");
+            // OnGUI runs for the layout event, then for the repaint one; what the repaint drew is kept.
+            foreach (EventType pass in new[] { EventType.Layout, EventType.Repaint })
+            {
+                drawn.Clear();
+                GUI.BeginFrame(pass);
+                Broadcast("OnGUI");
+            }
             ResumeCoroutines(c => c.waitingOn is WaitForEndOfFrame);
             RunDestroys();
             if (pendingLevel != null) LoadNow(pendingLevel);

@@ -5,6 +5,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    public enum EventType { Repaint, Layout }
+
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
     public class GUIStyleState
@@ -47,6 +49,7 @@ namespace UnityEngine
     public class Event
     {
         public static Event current { get { return new Event(); } }
+        public EventType type { get { return GUI.eventType; } }
         /// <summary>GUI coordinates: y grows downwards.</summary>
         public Vector2 mousePosition { get { return new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y); } }
     }
@@ -56,9 +59,11 @@ namespace UnityEngine
         public static Color color = Color.white;
         public static Matrix4x4 matrix = Matrix4x4.identity;
         static readonly Stack<Vector2> groups = new Stack<Vector2>();
+        internal static EventType eventType = EventType.Repaint;
 
-        internal static void BeginFrame()
+        internal static void BeginFrame(EventType pass)
         {
+            eventType = pass;
             color = Color.white;
             matrix = Matrix4x4.identity;
             groups.Clear();
