@@ -27,7 +27,7 @@ public class HudTests : World
         Step("70 Vertical=1");
         Step("1 E");
         Step("700");
-        Assert.Equal(0f, Engine.drawn.Find(d => d.text != null && d.text.StartsWith("Find the police truck")).alpha);
+        Assert.False(Drew("Find the police truck to upgrade your weapon.\nLook for the blue lights!"));
     }
 
     [Fact]

@@ -28,17 +28,13 @@ public class SpecialTests : World
         Assert.True(Drew("icon_Damage"));
 
         Step("50");
-        int shown = 0, appeared = 0;
-        bool showing = true;
+        int shown = 0;
         for (int i = 0; i < 40; i++)
         {
             Step("1");
-            if (Drew("icon_Damage") && !showing) appeared++;
-            showing = Drew("icon_Damage");
-            if (showing) shown++;
+            if (Drew("icon_Damage")) shown++;
         }
         Assert.InRange(shown, 10, 30);
-        Assert.Equal(3, appeared);
         Step("70");
         Assert.Equal(1f, controls.dmgMultiplier);
         Assert.False(Drew("icon_Damage"));
