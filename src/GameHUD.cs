@@ -50,8 +50,8 @@ public class GameHUD : MonoBehaviour
         blankTexture.filterMode = FilterMode.Point;
         blankTexture.Apply();
 
-        int heigth = 128, width = 196;
-        HUDHealthScoreRect = new Rect(leftScreenOffset, topScreenOffset, width, heigth);
+        int height = 128, width = 196;
+        HUDHealthScoreRect = new Rect(leftScreenOffset, topScreenOffset, width, height);
         HUDElementRect = new Rect();
 
         damageDisplays = new List<HUDStatistic>();

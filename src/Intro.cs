@@ -12,7 +12,7 @@ public class Intro : MonoBehaviour {
 	private float logoTimer = 0f;
 	private float logoTime = 5f;
 
-	private float fadeTime2 = 1f;
+	private float logoFadeTime = 1f;
 
 	private bool inFadeout = false;
 
@@ -24,7 +24,7 @@ public class Intro : MonoBehaviour {
 		Time.timeScale = 1;
 	}
 	void Start () {
-		StartCoroutine(Fade(0.0f, 1.0f, fadeTime2));
+		StartCoroutine(Fade(0.0f, 1.0f, logoFadeTime));
 	}
 	void OnGUI(){
 		// Scales the logo to screen width and centres it vertically; e.g. a 512-wide logo on a
@@ -47,10 +47,10 @@ public class Intro : MonoBehaviour {
 		// frame and only one fade-out starts.
 		if(!inFadeout){
 			if(logoTimer > logoTime){
-				StartCoroutine(FadeToGame(1.0f, 0.0f, fadeTime2));
+				StartCoroutine(FadeToGame(1.0f, 0.0f, logoFadeTime));
 			}
 			if(Input.GetMouseButtonUp(0)){
-				StartCoroutine(FadeToGame(1.0f, 0.0f, fadeTime2));	
+				StartCoroutine(FadeToGame(1.0f, 0.0f, logoFadeTime));	
 			}
 		}
 	}

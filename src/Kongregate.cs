@@ -24,13 +24,13 @@ public class Kongregate : MonoBehaviour {
 			);
 		 
 		// Reports later logins in the same "id|name|token" form.
-		string setUserIfAlreadyLOggedIn =
+		string setUserOnLogin =
 			"kongregate.services.addEventListener('login', function(){"+
 			"var services = kongregate.services;"+
 			"var params = [services.getUserId(), services.getUsername(), services.getGameAuthToken()].join('|');" +
 			"kongregateUnitySupport.getUnityObject().SendMessage('Kongregate', 'OnKongregateUserSignedIn', params);"+
 			"});";
-		Application.ExternalEval(setUserIfAlreadyLOggedIn);
+		Application.ExternalEval(setUserOnLogin);
 	}
 	
 	public void OnKongregateAPILoaded (string userInfo) {
@@ -45,7 +45,7 @@ public class Kongregate : MonoBehaviour {
 	}
 	
 	public void OnKongregateUserSignedIn (string userInfo) {
-		string[] parameters = userInfo.Split("|"[0]);
+		string[] parameters = userInfo.Split('|');
 		userId = int.Parse(parameters[0]);
 		username = parameters[1];
 		gameAuthToken = parameters[2];

@@ -215,10 +215,10 @@ public class Player : MonoBehaviour
 	private void BulletShot()
 	{
 		pointLight.intensity = 2;
-		Vector3 machinegunShakeVector = transform.TransformDirection(Vector3.forward);
+		Vector3 recoilDirection = transform.TransformDirection(Vector3.forward);
 		// Pushes the character 0.1 units backwards per shot as recoil, through the controller so
 		// collisions still apply.
-		characterController.Move(Vector3.Scale(machinegunShakeVector, new Vector3(-0.1f, -0.1f, -0.1f)));
+		characterController.Move(Vector3.Scale(recoilDirection, new Vector3(-0.1f, -0.1f, -0.1f)));
 	}
 
 	private void FixedUpdate()

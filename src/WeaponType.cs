@@ -30,7 +30,7 @@ public class WeaponType : MonoBehaviour {
     public AudioClip[] FireClips;
 
     protected bool keepOnFlashLooping;
-    private bool flashLoopRunnig;
+    private bool flashLoopRunning;
 
     private bool audioLoopRunning;
     private float audioCurrentTime;
@@ -42,10 +42,10 @@ public class WeaponType : MonoBehaviour {
         // Walks up the parents to the first Player and takes it as the owner.
         for (var trans = transform.parent; trans != null; trans = trans.parent)
         {
-            var playerCollider = trans.GetComponent<Player>();
-            if (playerCollider != null)
+            var player = trans.GetComponent<Player>();
+            if (player != null)
             {
-                owningPlayer = playerCollider;
+                owningPlayer = player;
                 break;
             }
 
@@ -98,9 +98,9 @@ public class WeaponType : MonoBehaviour {
     {
         if (!FlashRenderer) return;
 
-        if (!flashLoopRunnig)
+        if (!flashLoopRunning)
         {
-            flashLoopRunnig = true;
+            flashLoopRunning = true;
             StopCoroutine("FlashLoop");
             StartCoroutine("FlashLoop");
         }
@@ -132,7 +132,7 @@ public class WeaponType : MonoBehaviour {
             }
         }
 
-        flashLoopRunnig = false;
+        flashLoopRunning = false;
     }
 
     protected void PlayRandomAudio()

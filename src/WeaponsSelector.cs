@@ -8,8 +8,8 @@ using System.Collections.Generic;
 /// </summary>
 public class WeaponsSelector : MonoBehaviour 
 {
-	public event BulletShowEvent BulletShot;
-	public delegate void BulletShowEvent();
+	public event BulletShotEvent BulletShot;
+	public delegate void BulletShotEvent();
 	public enum WeaponTypes
 	{
 		Magnum,
