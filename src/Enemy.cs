@@ -275,10 +275,9 @@ public class Enemy : MonoBehaviour
 	/*returns wheter a player is in enemy reach*/   
     private bool IsPlayerInDamageRange(Player player)
     {
-        var charController = player.GetComponent<CharacterController>();
         // In range when the full 3D distance is below the player's hitRadius.
-        var distanceInZAxis = (transform.position - player.transform.position).magnitude - player.hitRadius;
-        return (distanceInZAxis < 0);
+        var distanceOutsideHitRadius = (transform.position - player.transform.position).magnitude - player.hitRadius;
+        return (distanceOutsideHitRadius < 0);
     }
 
     /// <summary>
@@ -305,7 +304,6 @@ public class Enemy : MonoBehaviour
     /*shows hit animations*/
     private void PlayParticleEffect(ParticleSystem particleSystem)
     {
-        var psSizeX = particleSystem.duration;
         var player = PlayerController.DefaultController.RandomPlayer;
 
 

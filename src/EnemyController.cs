@@ -21,8 +21,7 @@ public class EnemyController
     {
         get
         {
-            var instance = EnemyController.instance ?? (EnemyController.instance = new EnemyController());
-            return instance;
+            return EnemyController.instance ?? (EnemyController.instance = new EnemyController());
         }
     }
 

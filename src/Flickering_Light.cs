@@ -6,11 +6,6 @@ public class Flickering_Light : MonoBehaviour
 {
 
 
-    public Flickering_Light()
-    {
-        
-    }
-
     public void Start ()
     {
 
@@ -20,23 +15,11 @@ public class Flickering_Light : MonoBehaviour
 
     public void Update()
     {
-        var enabledValue = true;
-        bool flag;
         // Random.value lies in [0,1], so this is true only above 0.9, about one frame in ten.
-        flag=!(UnityEngine.Random.value <= 0.9f);
-        if(flag) {
+        if(UnityEngine.Random.value > 0.9f) {
           // Inverts the light's current state.
-          flag=light.enabled == enabledValue;
-          if(flag)
-            light.enabled = false;
-          else
-            light.enabled = true;
+          light.enabled = !light.enabled;
         }
-    }
-
-    public void Main ()
-    {
-
     }
 
 

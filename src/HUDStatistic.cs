@@ -16,7 +16,7 @@ public class HUDStatistic {
 	/// </summary>
 	public Vector3 CurrentPosArch{
 		get{
-			float percent = ((float)TimeLeft) / ((float)TotalTime);
+			float percent = TimeLeft / TotalTime;
 			float x = Mathf.Cos( percent * Mathf.PI ) * 2;
 			float y = Mathf.Sin( percent  * Mathf.PI  * 1.5f ) ;
 			return Position + new Vector3( x, y, 0);
@@ -28,7 +28,7 @@ public class HUDStatistic {
 	/// </summary>
 	public Vector3 CurrentPosition{
 		get{
-			float percent = ((float)TimeLeft) / ((float)TotalTime);
+			float percent = TimeLeft / TotalTime;
 			float y = -percent * 2;
 			return Position + new Vector3( 0, y, 0);
 		}
@@ -42,7 +42,7 @@ public class HUDStatistic {
 	
 	public float CurrentAlpha{
 		get{
-			return ((float)TimeLeft) / ((float)TotalTime);
+			return TimeLeft / TotalTime;
 		}
 	}
 	

@@ -1,17 +1,19 @@
-public class IntervalLight : UnityEngine.MonoBehaviour {
-    private UnityEngine.AudioSource audioSource;
+using UnityEngine;
+
+public class IntervalLight : MonoBehaviour {
+    private AudioSource audioSource;
 
     private float currentTime;
     public float onTime = 0.2f;
     public float offTime = 1f;
 
     private void Awake() {
-        this.audioSource = this.GetComponent<UnityEngine.AudioSource>();
+        this.audioSource = this.GetComponent<AudioSource>();
     }
 
     private void Update() {
         // The light's enabled state selects which interval currentTime is measured against.
-        this.currentTime += UnityEngine.Time.deltaTime;
+        this.currentTime += Time.deltaTime;
 
         if (this.light.enabled) {
             if (this.currentTime >= this.onTime) {

@@ -13,11 +13,10 @@ public class LevelController {
 	private int startLevelIndex;
 	
 	public LevelController(){
-		List<string> levels = new List<string>();
+		levels = new List<string>();
 		levels.Add("BlockCity");
 		levels.Add("BlockSubway");
 		levels.Add("BlockJunkyard");
-		this.levels = levels;
 		// Fixed at first Instance access; -1 if that scene is not listed.
 		startLevelIndex = levels.FindIndex(FindLevelName);
 	}

@@ -29,7 +29,7 @@ class LightShieldSpecial : AdvancedSpecial {
 	public override bool Do (Player player) {
 		Debug.Log("LightShieldSpecial: " + player);
 		owningPlayer = player;
-		lightShield = ((GameObject) Instantiate(lightShieldPrefab));
+		lightShield = (GameObject) Instantiate(lightShieldPrefab);
 		// Hidden until LightShield.Update first moves it to the player, so it never flashes at the
 		// prefab origin.
 		lightShield.GetComponentInChildren<Renderer>().enabled = false;

@@ -38,7 +38,7 @@ class SearchLightSpecial : AdvancedSpecial {
 		float lightRadius = (float)playerRadius / lightCount;
 		
 		for(int i = 0; i < lightCount; i++) {
-			searchLights[i] = ((GameObject) Instantiate(searchLightPrefab));
+			searchLights[i] = (GameObject) Instantiate(searchLightPrefab);
 			searchLights[i].transform.position = player.transform.position;
 			// Hidden until SearchLight.Update first places it, avoiding a visible frame at the
 			// player origin.

@@ -20,10 +20,9 @@ public class XmlUtil
         TextAsset text = Resources.Load(filename) as TextAsset;
         if (text != null)
         {
-            T result = default(T);
             MemoryStream streamReader = new MemoryStream(text.bytes);
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(T));
-            result = (T)(xmlSerializer.Deserialize(streamReader));
+            T result = (T)xmlSerializer.Deserialize(streamReader);
             streamReader.Close();
 
             return result;
@@ -81,7 +80,7 @@ public class XmlUtil
             try
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(T));
-                result = (T)(xmlSerializer.Deserialize(streamReader));
+                result = (T)xmlSerializer.Deserialize(streamReader);
                 streamReader.Close();
             }
             catch (Exception ex)
